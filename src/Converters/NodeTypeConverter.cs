@@ -25,7 +25,7 @@ namespace NationalInstruments.WSN.Converters
             // A value that is not a string reaches FindNodeType as null.
             string nodeName = value as string;
 
-            string nodeType = ValidNodeTypesViewModel.FindNodeType(nodeName);
+            ushort nodeType = ValidNodeTypesViewModel.FindNodeType(nodeName);
 
             return nodeType;
         }

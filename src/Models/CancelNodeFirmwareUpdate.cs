@@ -44,4 +44,31 @@ namespace NationalInstruments.WSN.Models
         
         #endregion
     }
+
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "2.0.50727.3038")]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType = true)]
+    public partial class CancelNodeFirmwareUpdateNode
+    {
+        #region Primitive Members
+
+        private string serialNumberField;
+
+
+        /// <remarks/>
+        public string SerialNumber
+        {
+            get
+            {
+                return this.serialNumberField;
+            }
+            set
+            {
+                this.serialNumberField = value;
+            }
+        }
+        
+        #endregion
+    }
 }

@@ -329,13 +329,13 @@ namespace NationalInstruments.WSN.ViewModels
          if (WSNNodes != null)
          {
             // Increments the default serial number as hex until it is unused. For example, with
-            // 00A00F taken, the next try is A010. "X" formatting drops leading zeros, so later
-            // candidates can be shorter than the default.
+            // 00A00F taken, the next try is 00A010. The candidates keep the default's width, so
+            // each one stays a valid 6 to 8 digit serial number.
             while (FindNode(defaultSerialNumber) != null)
             {
                uint count = uint.Parse(defaultSerialNumber, NumberStyles.HexNumber, CultureInfo.InvariantCulture);
                count++;
-               defaultSerialNumber = count.ToString("X", CultureInfo.InvariantCulture);
+               defaultSerialNumber = count.ToString("X" + defaultSerialNumber.Length, CultureInfo.InvariantCulture);
             }
             // Use the next ID unless there's already one in the list with that ID.
             if(id > 50)
@@ -393,9 +393,7 @@ namespace NationalInstruments.WSN.ViewModels
                _nodeTypeValue = value;
                ObservableCollection<ValidNodeTypesViewModel> validNodeTypes = ValidNodeTypesViewModel.GetValidNodeTypes();
                this.NodeType = validNodeTypes[_nodeTypeValue].NodeType;
-               // The notification uses the name "NodeTypeVal", not "NodeTypeValue". Bindings to
-               // NodeTypeValue will not refresh from this event.
-               OnPropertyChanged("NodeTypeVal");
+               OnPropertyChanged("NodeTypeValue");
                GatewayVM.ValidChangesPending = true;
             }
          }
@@ -476,8 +474,7 @@ namespace NationalInstruments.WSN.ViewModels
                // The next default ID follows the last ID a user typed. For example, setting 7
                // makes the next new node try 8 first.
                NextID = (short)(value + 1);
-               // The notification uses the name "ID", which differs from the property name Id.
-               OnPropertyChanged("ID");
+               OnPropertyChanged("Id");
                GatewayVM.ValidChangesPending = true;
             }
          }

@@ -1,0 +1,19 @@
+using System;
+
+namespace NationalInstruments.WSN.Exceptions
+{
+    public class InvalidIdException : ArgumentOutOfRangeException
+    {
+        public InvalidIdException()
+            : base()
+        { }
+
+        public InvalidIdException(string message)
+            : base(message)
+        { }
+
+        public InvalidIdException(string message, Exception innerException)
+            : base(message, innerException)
+        { }
+    }
+}
