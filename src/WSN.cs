@@ -262,7 +262,7 @@ namespace NationalInstruments.WSN
 		}
 		
         /// <summary>
-        /// Looks up a localized string similar to N/A.
+        /// Looks up a localized string similar to 00A00F.
         /// </summary>
 		public static string DefaultNodeSerialNumber {
 			get {
@@ -582,7 +582,7 @@ namespace NationalInstruments.WSN
 		}
 		
         /// <summary>
-        /// Looks up a localized string similar to Battery.
+        /// Looks up a localized string similar to Battery: {0} V. {1}.
         /// </summary>
 		public static string PowerToolTipBattery {
 			get {
@@ -591,7 +591,7 @@ namespace NationalInstruments.WSN
 		}
 		
         /// <summary>
-        /// Looks up a localized string similar to Battery and External.
+        /// Looks up a localized string similar to Battery and External: {0} V. {1}.
         /// </summary>
 		public static string PowerToolTipExternalAndBattery {
 			get {
