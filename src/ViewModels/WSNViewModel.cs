@@ -337,12 +337,13 @@ namespace NationalInstruments.WSN.ViewModels
                count++;
                defaultSerialNumber = count.ToString("X" + defaultSerialNumber.Length, CultureInfo.InvariantCulture);
             }
-            // Use the next ID unless there's already one in the list with that ID.
+            // Use the next ID unless there's already one in the list with that ID. With all 50
+            // IDs taken there is none to find, and AddNode refuses the node.
             if(id > 50)
             {
                id = 1;
             }
-            while (FindNode(id) != null)
+            while (FindNode(id) != null && WSNNodes.Count < 50)
             {
                id++;
                if(id > 50)
