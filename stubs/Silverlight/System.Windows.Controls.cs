@@ -110,8 +110,7 @@ namespace System.Windows.Controls
 
     public enum DataGridEditingUnit
     {
-        Cell,
-        Row
+        Cell
     }
 
     public class DataGridBeginningEditEventArgs : EventArgs

@@ -106,15 +106,13 @@ namespace System.Windows
 
     public enum MessageBoxButton
     {
-        OK,
         OKCancel
     }
 
     public enum MessageBoxResult
     {
         None,
-        OK,
-        Cancel
+        OK
     }
 
     public static class MessageBox
