@@ -20,8 +20,8 @@ app.UseStaticFiles();
 app.MapGet("/ClientBin/WSN.xap", () => File.Exists(xap) ? Results.File(xap, "application/x-silverlight-app") : Results.NotFound());
 
 var service = app.MapGroup("/ws-node-service");
-service.MapGet("/ValidNodeTypes", () => Xml(network.Read(config => { network.NodeTypes.ConfigurationId = config.ConfigurationId; return (object)network.NodeTypes; })));
-service.MapGet("/GatewayConfig", () => Xml(network.Read(config => (object)config)));
+service.MapGet("/ValidNodeTypes", () => network.Read(config => { network.NodeTypes.ConfigurationId = config.ConfigurationId; return Xml(network.NodeTypes); }));
+service.MapGet("/GatewayConfig", () => network.Read(config => Xml(config)));
 service.MapGet("/CurrentConfigurationId", () => ConfigurationId(network.Read(config => config.ConfigurationId)));
 service.MapGet("/MaxWSNConfiguration", () => Xml(network.Read(config => (object)new Gateway
 {
@@ -179,15 +179,13 @@ class Network
     }
 
     /// <summary>
-    /// The nodes with the given serial numbers; called inside Change.
+    /// The nodes with the given serial numbers; called inside Change. All are found before any
+    /// is changed, so an unknown serial number refuses the whole post.
     /// </summary>
-    public IEnumerable<GatewayConfigNode> Find(IEnumerable<string> serialNumbers)
+    public GatewayConfigNode[] Find(IEnumerable<string> serialNumbers)
     {
-        foreach (string serialNumber in serialNumbers)
-        {
-            yield return this.config.Nodes.FirstOrDefault(node => node.SerialNumber == serialNumber)
-                ?? throw new Refused(400, "No node has the serial number " + serialNumber + ".");
-        }
+        return serialNumbers.Select(serialNumber => this.config.Nodes.FirstOrDefault(node => node.SerialNumber == serialNumber)
+            ?? throw new Refused(400, "No node has the serial number " + serialNumber + ".")).ToArray();
     }
 
     public bool IsValidNodeType(string moduleCode)
