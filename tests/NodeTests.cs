@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
+using System.Windows;
+using NationalInstruments.WSN;
 using NationalInstruments.WSN.Converters;
 using NationalInstruments.WSN.Exceptions;
 using NationalInstruments.WSN.ViewModels;
@@ -97,7 +99,7 @@ public class NodeTests
         var changed = new List<string>();
         nodes[0].PropertyChanged += (sender, e) => changed.Add(e.PropertyName);
 
-        Assert.Throws<InvalidIdException>(() => nodes[0].Id = 0);
+        Assert.Equal(StringLibrary.InvalidIDMessageText, Assert.Throws<InvalidIdException>(() => nodes[0].Id = 0).Message);
         Assert.Throws<InvalidIdException>(() => nodes[0].Id = 51);
         Assert.Throws<InvalidIdException>(() => nodes[0].Id = 2);
         nodes[0].Id = 1;
@@ -135,5 +137,6 @@ public class NodeTests
         Assert.Equal((ushort)0x7A11, nameConverter.ConvertBack("Thermocouple Node", typeof(ushort), null, null));
         Assert.Same(binding.ValidNodeTypes[1], comboBoxConverter.Convert(1, typeof(object), binding, null));
         Assert.Equal(1, comboBoxConverter.ConvertBack(binding.ValidNodeTypes[1], typeof(int), binding, null));
+        Assert.Same(DependencyProperty.UnsetValue, comboBoxConverter.ConvertBack(null, typeof(int), binding, null));
     }
 }

@@ -47,6 +47,7 @@ public class StatusTests
             Assert.Equal("Battery and External: 3,1 V. Battery Critical.", text(Node(power: 1, batteryState: 1)));
             Assert.Equal("External.", text(Node(power: 1, batteryState: 0, voltage: 0)));
             Assert.Equal(string.Empty, text(Node(power: 1, batteryState: 4)));
+            Assert.Equal(string.Empty, text(null));
         }
         finally
         {

@@ -1,4 +1,5 @@
 using System;
+using System.Windows;
 using System.Windows.Data;
 using NationalInstruments.WSN.ViewModels;
 
@@ -23,6 +24,12 @@ namespace NationalInstruments.WSN.Converters
         public object ConvertBack(object value, System.Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
             var nodeViewModel = value as ValidNodeTypesViewModel;
+
+            // A cleared selection leaves the node's type as it was.
+            if (nodeViewModel == null)
+            {
+                return DependencyProperty.UnsetValue;
+            }
 
             return nodeViewModel.CBIndex;
         }

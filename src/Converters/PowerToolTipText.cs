@@ -20,6 +20,12 @@ namespace NationalInstruments.WSN.Converters
         {
             WSNViewModel wsnViewModel = value as WSNViewModel;
 
+            // Until the row's data context is set there is no node to describe.
+            if (wsnViewModel == null)
+            {
+                return string.Empty;
+            }
+
             // PowerSource 1 selects the external-power wording. Any other value uses the
             // battery-only wording.
             if (wsnViewModel.PowerSource == 1)

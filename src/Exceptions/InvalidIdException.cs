@@ -9,7 +9,7 @@ namespace NationalInstruments.WSN.Exceptions
         { }
 
         public InvalidIdException(string message)
-            : base(message)
+            : base(null, message)
         { }
 
         public InvalidIdException(string message, Exception innerException)

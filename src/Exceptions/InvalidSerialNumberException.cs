@@ -29,11 +29,11 @@ namespace NationalInstruments.WSN.Exceptions
         { }
 
         /// <summary>
-        /// ArgumentOutOfRangeException treats a single string as the parameter name, so this string
-        /// becomes ParamName and the message stays the default.
+        /// ArgumentOutOfRangeException treats a single string as the parameter name, so the string
+        /// is passed as the message, with no parameter name.
         /// </summary>
         public InvalidNameException(string message)
-            : base(message)
+            : base(null, message)
         { }
 
         public InvalidNameException(string message, Exception innerException)
@@ -48,10 +48,10 @@ namespace NationalInstruments.WSN.Exceptions
         { }
 
         /// <summary>
-        /// As with InvalidNameException, a single string becomes ParamName, not Message.
+        /// As with InvalidNameException, a single string becomes Message, not ParamName.
         /// </summary>
         public ZigbeeChannelOutOfRangeException(string message)
-            : base(message)
+            : base(null, message)
         { }
 
         public ZigbeeChannelOutOfRangeException(string message, Exception innerException)

@@ -25,6 +25,8 @@ namespace System.Windows
 
     public class DependencyProperty
     {
+        public static readonly object UnsetValue = new object();
+
         internal object DefaultValue { get; private set; }
 
         public static DependencyProperty RegisterAttached(string name, Type propertyType, Type ownerType, PropertyMetadata defaultMetadata)
