@@ -90,11 +90,14 @@ namespace NationalInstruments.WSN.ViewModels
                {
                   // we are here because this is the inital (first) call to this function
                   GatewayVM = gatewayViewModel;
-                  WSNNodes = new ObservableCollection<WSNViewModel>();
+                  // Filled before it is published, so a caller that skips the lock never sees
+                  // a partly filled collection.
+                  ObservableCollection<WSNViewModel> nodes = new ObservableCollection<WSNViewModel>();
                   foreach (GatewayConfigNode node in model.Nodes)
                   {
-                     WSNNodes.Add(new WSNViewModel(node));
+                     nodes.Add(new WSNViewModel(node));
                   }
+                  WSNNodes = nodes;
                }
             }
          }
