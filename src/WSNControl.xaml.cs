@@ -159,13 +159,14 @@ namespace NationalInstruments.WSN
         {
             WebResponse response = null;
             Stream stream = null;
-            try
+            //Issue web request to the backend to obtain the xml, for rendering of the grid
+            WebRequest nodeRequest = _authClient.CreateWebRequest(new Uri(App.HttpScheme + App.ServerIP + "/" + Constants.WebServices.WSNServiceName + "/" + Constants.WebServices.gatewayConfigMethodName));
+            // The callback runs on a background thread, and so do its error handlers. Only
+            // deserialization happens here; all grid and view-model work is posted to the
+            // Dispatcher below.
+            nodeRequest.BeginGetResponse(asyncResult =>
             {
-                //Issue web request to the backend to obtain the xml, for rendering of the grid
-                WebRequest nodeRequest = _authClient.CreateWebRequest(new Uri(App.HttpScheme + App.ServerIP + "/" + Constants.WebServices.WSNServiceName + "/" + Constants.WebServices.gatewayConfigMethodName));
-                // The callback runs on a background thread. Only deserialization happens here; all
-                // grid and view-model work is posted to the Dispatcher below.
-                nodeRequest.BeginGetResponse(asyncResult =>
+                try
                 {
                     response = nodeRequest.EndGetResponse(asyncResult) as HttpWebResponse;
                     stream = response.GetResponseStream();
@@ -220,35 +221,34 @@ namespace NationalInstruments.WSN
                         SetToolbarState(this._wirelessNodeGrid);
                         this._layoutRoot.DataContext = _gatewayVm;
                     });
-                }, nodeRequest);
-            }
-            catch (WebException we)    //If ws-node-service not found etc...
-            {
-                var httpResponse = we.Response as HttpWebResponse;
-                if (httpResponse.Headers != null)
-                {
-                    string reason = httpResponse.Headers["Reason-Phrase"];
-                    this.Dispatcher.BeginInvoke(() => MessageBox.Show(string.Format(System.Globalization.CultureInfo.CurrentCulture, StringLibrary.InitErrorMessageText, reason)));
                 }
-            }
-            catch (Exception)
-            {
-                this.Dispatcher.BeginInvoke(() => { return; });
-                throw;
-            }
-            finally
-            {
-                // Runs as soon as BeginGetResponse returns, often before the callback has set
-                // stream or response.
-                if (stream != null)
+                catch (WebException we)    //If ws-node-service not found etc...
                 {
-                    stream.Close();
+                    var httpResponse = we.Response as HttpWebResponse;
+                    if (httpResponse != null && httpResponse.Headers != null)
+                    {
+                        string reason = httpResponse.Headers["Reason-Phrase"];
+                        this.Dispatcher.BeginInvoke(() => MessageBox.Show(string.Format(System.Globalization.CultureInfo.CurrentCulture, StringLibrary.InitErrorMessageText, reason)));
+                    }
                 }
-                if (response != null)
+                catch (Exception)
                 {
-                    response.Close();
+                    this.Dispatcher.BeginInvoke(() => { return; });
+                    throw;
                 }
-            }
+                finally
+                {
+                    // Runs once the config has been read, or the request has failed.
+                    if (stream != null)
+                    {
+                        stream.Close();
+                    }
+                    if (response != null)
+                    {
+                        response.Close();
+                    }
+                }
+            }, nodeRequest);
         }
 
         /// <summary>
@@ -263,7 +263,7 @@ namespace NationalInstruments.WSN
         {
             // While this flag is set, SetToolbarState keeps Add, Change Mode, Firmware and Import
             // disabled, because resetting ItemsSource fires selection changes for rows that are
-            // already gone.
+            // already gone. The toolbar is recomputed once the flag is cleared.
             WSNViewModel.isRemoving = true;
             this.RemoveSelectedItems();
             // A fresh view over the remaining nodes keeps the user's current sort.
@@ -273,6 +273,7 @@ namespace NationalInstruments.WSN
             this._wirelessNodeGrid.SelectedIndex = -1;
             this._wirelessNodeGrid.ItemsSource = nodesView;
             WSNViewModel.isRemoving = false;
+            this.SetToolbarState(this._wirelessNodeGrid);
         }
 
         private void RefreshRevertButtonClick(object sender, RoutedEventArgs e)
@@ -306,8 +307,9 @@ namespace NationalInstruments.WSN
         {
             DataGrid senderGrid = sender as DataGrid;
             // The Delete key removes rows only when the Remove button would be enabled, so it
-            // follows the same selection and permission rules.
-            if ((e.Key == Key.Delete) && (this._removeNodeButton.IsEnabled))
+            // follows the same selection and permission rules. While a cell is being edited it
+            // deletes text instead.
+            if ((e.Key == Key.Delete) && (this._removeNodeButton.IsEnabled) && !this._isEditing.IsEditing)
             {
                 this.RemoveSelectedItems();
             }
@@ -475,7 +477,7 @@ namespace NationalInstruments.WSN
                 {
                     Action displayDialog = null;
                     var httpResponse = we.Response as HttpWebResponse;
-                    if (httpResponse.Headers != null)
+                    if (httpResponse != null && httpResponse.Headers != null)
                     {
                         System.Windows.Threading.Dispatcher dispatchInstance = Dispatcher;
 
@@ -537,16 +539,15 @@ namespace NationalInstruments.WSN
 
                 exportRequest.BeginGetResponse((asyncResult) =>
                 {
-                    WebResponse response = null;
-                    Stream inStream = null;
-                    Stream outStream = null;
-
-                    try
+                    // The SaveFileDialog stream can only be opened on the UI thread, so the copy
+                    // runs through the Dispatcher, together with the try that catches its errors.
+                    this.Dispatcher.BeginInvoke(() =>
                     {
-                        // The SaveFileDialog stream can only be opened on the UI thread, so the
-                        // copy runs through the Dispatcher. Exceptions inside that delegate are
-                        // not caught by this try.
-                        this.Dispatcher.BeginInvoke(() =>
+                        WebResponse response = null;
+                        Stream inStream = null;
+                        Stream outStream = null;
+
+                        try
                         {
                             response = exportRequest.EndGetResponse(asyncResult);
                             inStream = response.GetResponseStream();
@@ -561,42 +562,42 @@ namespace NationalInstruments.WSN
                             }
 
                             outStream.Flush();
-                        });
-                    }
-                    catch (WebException we) //If ws-node-service not found etc...
-                    {
-                        this.Dispatcher.BeginInvoke(() => MessageBox.Show(string.Format(System.Globalization.CultureInfo.CurrentCulture, StringLibrary.ErrorDuringExportText, we.Message)));
-                    }
-                    catch (IOException)
-                    {
-                        this.Dispatcher.BeginInvoke(() => MessageBox.Show(StringLibrary.ErrorWritingExportFileText));
-                    }
-                    catch (Exception)
-                    {
-                        throw;
-                    }
-                    finally
-                    {
-                        // Queued after the copy delegate, so the streams close only after the copy
-                        // has run.
-                        this.Dispatcher.BeginInvoke(() =>
+                        }
+                        catch (WebException we) //If ws-node-service not found etc...
                         {
-                            if (inStream != null)
+                            this.Dispatcher.BeginInvoke(() => MessageBox.Show(string.Format(System.Globalization.CultureInfo.CurrentCulture, StringLibrary.ErrorDuringExportText, we.Message)));
+                        }
+                        catch (IOException)
+                        {
+                            this.Dispatcher.BeginInvoke(() => MessageBox.Show(StringLibrary.ErrorWritingExportFileText));
+                        }
+                        catch (Exception)
+                        {
+                            throw;
+                        }
+                        finally
+                        {
+                            // Queued behind the copy, so the streams close once it has run or
+                            // failed.
+                            this.Dispatcher.BeginInvoke(() =>
                             {
-                                inStream.Close();
-                            }
+                                if (inStream != null)
+                                {
+                                    inStream.Close();
+                                }
 
-                            if (outStream != null)
-                            {
-                                outStream.Close();
-                            }
+                                if (outStream != null)
+                                {
+                                    outStream.Close();
+                                }
 
-                            if (response != null)
-                            {
-                                response.Close();
-                            }
-                        });
-                    }
+                                if (response != null)
+                                {
+                                    response.Close();
+                                }
+                            });
+                        }
+                    });
                 }, exportRequest);
             }
         }
@@ -657,49 +658,52 @@ namespace NationalInstruments.WSN
             Stream stream = null;
 
             // Grab the configuration ID off the system
-            try
+            WebRequest itemRequest = _authClient.CreateWebRequest(new Uri(App.HttpScheme + App.ServerIP + "/" + Constants.WebServices.WSNServiceName + "/" + Constants.WebServices.currentConfigurationIDMethodName));
+            // As in RefreshGatewayConfig, the callback and its error handlers run on a background
+            // thread, and the reply is read there, before the streams close.
+            itemRequest.BeginGetResponse(asyncResult =>
             {
-                WebRequest itemRequest = _authClient.CreateWebRequest(new Uri(App.HttpScheme + App.ServerIP + "/" + Constants.WebServices.WSNServiceName + "/" + Constants.WebServices.currentConfigurationIDMethodName));
-                itemRequest.BeginGetResponse(asyncResult =>
+                try
                 {
                     response = itemRequest.EndGetResponse(asyncResult) as HttpWebResponse;
                     stream = response.GetResponseStream();
                     StreamReader reader = new StreamReader(stream);
+                    string configurationIdXml = reader.ReadToEnd();
 
                     this.Dispatcher.BeginInvoke(() =>
                     {
                         // The ID must be set before CreateGatewayConfigPost, which copies ConfigId
                         // into the body.
-                        this._gatewayVm.ConfigId = extractConfigurationId(reader.ReadToEnd());
+                        this._gatewayVm.ConfigId = extractConfigurationId(configurationIdXml);
                         this.CreateGatewayConfigPost();
                     });
-                }, itemRequest);
-            }
-            catch (WebException we)    //If ws-node-service not found etc...
-            {
-                var httpResponse = we.Response as HttpWebResponse;
-                if (httpResponse.Headers != null)
-                {
-                    string reason = httpResponse.Headers["Reason-Phrase"];
-                    this.Dispatcher.BeginInvoke(() => MessageBox.Show(string.Format(System.Globalization.CultureInfo.CurrentCulture, StringLibrary.InitErrorMessageText, reason)));
                 }
-            }
-            catch (Exception)
-            {
-                this.Dispatcher.BeginInvoke(() => { return; });
-                throw;
-            }
-            finally
-            {
-                if (stream != null)
+                catch (WebException we)    //If ws-node-service not found etc...
                 {
-                    stream.Close();
+                    var httpResponse = we.Response as HttpWebResponse;
+                    if (httpResponse != null && httpResponse.Headers != null)
+                    {
+                        string reason = httpResponse.Headers["Reason-Phrase"];
+                        this.Dispatcher.BeginInvoke(() => MessageBox.Show(string.Format(System.Globalization.CultureInfo.CurrentCulture, StringLibrary.InitErrorMessageText, reason)));
+                    }
                 }
-                if (response != null)
+                catch (Exception)
                 {
-                    response.Close();
+                    this.Dispatcher.BeginInvoke(() => { return; });
+                    throw;
                 }
-            }
+                finally
+                {
+                    if (stream != null)
+                    {
+                        stream.Close();
+                    }
+                    if (response != null)
+                    {
+                        response.Close();
+                    }
+                }
+            }, itemRequest);
         }
 
         /// <summary>
@@ -798,12 +802,13 @@ namespace NationalInstruments.WSN
                     }
 
                 }
+                response.Close();
             }
             catch (WebException we)
             {
                 Action displayDialog = null;
                 var httpResponse = we.Response as HttpWebResponse;
-                if (httpResponse.Headers != null)
+                if (httpResponse != null && httpResponse.Headers != null)
                 {
                     System.Windows.Threading.Dispatcher dispatchInstance = Dispatcher;
 
@@ -950,12 +955,13 @@ namespace NationalInstruments.WSN
                         this.RefreshGatewayConfig();
                     }
                 }
+                response.Close();
             }
             catch (WebException we)
             {
                 Action displayDialog = null;
                 var httpResponse = we.Response as HttpWebResponse;
-                if (httpResponse.Headers != null)
+                if (httpResponse != null && httpResponse.Headers != null)
                 {
                     System.Windows.Threading.Dispatcher dispatchInstance = Dispatcher;
 
@@ -991,7 +997,10 @@ namespace NationalInstruments.WSN
                 WebRequest request = _authClient.CreateWebRequest(new Uri(App.HttpScheme + App.ServerIP + "/" + Constants.WebServices.WSNServiceName + "/" + Constants.WebServices.cancelNodeFirmwareUpdateMethodName));
                 request.Method = "POST";
                 request.ContentType = "text/plain";
-                request.BeginGetRequestStream(new AsyncCallback(BuildCancelNodeFirwmarePost), request);
+                // The selection is read here, on the UI thread; the request stream arrives on a
+                // background thread, where the grid can't be touched.
+                List<WSNViewModel> selectedNodes = this._wirelessNodeGrid.SelectedItems.Cast<WSNViewModel>().ToList();
+                request.BeginGetRequestStream(asyncResult => BuildCancelNodeFirwmarePost(asyncResult, selectedNodes), request);
             }
             catch (WebException we)
             {
@@ -1004,7 +1013,7 @@ namespace NationalInstruments.WSN
             }
         }
 
-        private void BuildCancelNodeFirwmarePost(IAsyncResult asyncResult)
+        private void BuildCancelNodeFirwmarePost(IAsyncResult asyncResult, List<WSNViewModel> selectedNodes)
         {
             //Get a reference to the web request
             WebRequest request = asyncResult.AsyncState as WebRequest;
@@ -1017,9 +1026,9 @@ namespace NationalInstruments.WSN
                 CancelNodeFirmwareUpdate item = new CancelNodeFirmwareUpdate();
                 item.ConfigurationId = this._gatewayVm.ConfigId;
                 // This should be only the selected items in the table
-                item.Nodes = new CancelNodeFirmwareUpdateNode[this._wirelessNodeGrid.SelectedItems.Count];
+                item.Nodes = new CancelNodeFirmwareUpdateNode[selectedNodes.Count];
                 int nodeIndex = 0;
-                foreach (WSNViewModel node in this._wirelessNodeGrid.SelectedItems)
+                foreach (WSNViewModel node in selectedNodes)
                 {
                     CancelNodeFirmwareUpdateNode configNode = new CancelNodeFirmwareUpdateNode();
 
@@ -1053,12 +1062,13 @@ namespace NationalInstruments.WSN
                     {
                         this.RefreshGatewayConfig();
                     }
+                    response.Close();
                 }
                 catch (WebException we)
                 {
                     Action displayDialog = null;
                     var httpResponse = we.Response as HttpWebResponse;
-                    if (httpResponse.Headers != null)
+                    if (httpResponse != null && httpResponse.Headers != null)
                     {
                         System.Windows.Threading.Dispatcher dispatchInstance = Dispatcher;
 
@@ -1185,13 +1195,14 @@ namespace NationalInstruments.WSN
                     {
                         this.RefreshGatewayConfig();
                     }
+                    response.Close();
                     
                 }
                 catch (WebException we)
                 {
                     Action displayDialog = null;
                     var httpResponse = we.Response as HttpWebResponse;
-                    if (httpResponse.Headers != null)
+                    if (httpResponse != null && httpResponse.Headers != null)
                     {
                         System.Windows.Threading.Dispatcher dispatchInstance = Dispatcher;
 
@@ -1433,7 +1444,8 @@ namespace NationalInstruments.WSN
             }
             else if (e.Key == Key.A)
             {
-                if ((Keyboard.Modifiers & ModifierKeys.Shift) == ModifierKeys.Shift && (Keyboard.Modifiers & ModifierKeys.Control) == ModifierKeys.Control)
+                // Like the Add button, so read-only users and a full list of 50 can't add.
+                if ((Keyboard.Modifiers & ModifierKeys.Shift) == ModifierKeys.Shift && (Keyboard.Modifiers & ModifierKeys.Control) == ModifierKeys.Control && this._addNodeButton.IsEnabled)
                 {
                     AddNode();
                 }
@@ -1442,9 +1454,9 @@ namespace NationalInstruments.WSN
             {
                 if ((Keyboard.Modifiers & ModifierKeys.Shift) == ModifierKeys.Shift && (Keyboard.Modifiers & ModifierKeys.Control) == ModifierKeys.Control)
                 {
-                    // This shortcut saves config edits only. Mode-only changes need the Save
-                    // button.
-                    if (this._gatewayVm.ValidChangesPending)
+                    // This shortcut saves config edits only, and only with write access. Mode-only
+                    // changes need the Save button.
+                    if (this._wsnWriteAccess && this._gatewayVm.ValidChangesPending)
                     {
                         this.CreateGatewayConfigPost();
                     }
