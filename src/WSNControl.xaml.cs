@@ -168,7 +168,7 @@ namespace NationalInstruments.WSN
             {
                 try
                 {
-                    response = nodeRequest.EndGetResponse(asyncResult) as HttpWebResponse;
+                    response = nodeRequest.EndGetResponse(asyncResult);
                     stream = response.GetResponseStream();
                     XmlSerializer serializer = new XmlSerializer(typeof(NationalInstruments.WSN.Models.GatewayConfig));
                     TextReader reader = new StreamReader(stream);
@@ -410,13 +410,12 @@ namespace NationalInstruments.WSN
                     fileStream = fileDialog.File.OpenRead();
                     using (StreamReader reader = new StreamReader(fileStream))
                     {
-                        XmlReader xmlFile = null;
                         // DTDs are ignored so that files whose DTD differs from the local one
                         // still deserialize.
                         XmlReaderSettings readerSet = new XmlReaderSettings { DtdProcessing = DtdProcessing.Ignore };
 
                         // Ignore DTD, since local definition may differ (which gets past versioning)
-                        xmlFile = XmlReader.Create(reader, readerSet);
+                        XmlReader xmlFile = XmlReader.Create(reader, readerSet);
 
                         XmlSerializer serializer = new XmlSerializer(typeof(NationalInstruments.WSN.Models.Gateway));
                         NationalInstruments.WSN.Models.Gateway file = serializer.Deserialize(xmlFile) as NationalInstruments.WSN.Models.Gateway;
@@ -454,8 +453,7 @@ namespace NationalInstruments.WSN
                         {
                             try
                             {
-                                Stream outStream = null;
-                                outStream = request.EndGetRequestStream(asyncResult);
+                                Stream outStream = request.EndGetRequestStream(asyncResult);
 
                                 XmlSerializer configSerializer = new XmlSerializer(typeof(GatewayConfig));
                                 configSerializer.Serialize(outStream, newConfig);
@@ -475,36 +473,30 @@ namespace NationalInstruments.WSN
                 }
                 catch (WebException we)
                 {
-                    Action displayDialog = null;
                     var httpResponse = we.Response as HttpWebResponse;
                     if (httpResponse != null && httpResponse.Headers != null)
                     {
-                        System.Windows.Threading.Dispatcher dispatchInstance = Dispatcher;
-
-                        if (displayDialog == null)
+                        Action displayDialog = () =>
                         {
-                            displayDialog = () =>
+                            var statusCode = (int)httpResponse.StatusCode;
+                            // -306001 is the stale configuration ID code. The user may
+                            // overwrite with the server's current ID.
+                            if (statusCode == -306001)
                             {
-                                var statusCode = (int)httpResponse.StatusCode;
-                                // -306001 is the stale configuration ID code. The user may
-                                // overwrite with the server's current ID.
-                                if (statusCode == -306001)
+                                if (MessageBox.Show(StringLibrary.ConfigurationIdOutOfDateText, StringLibrary.ConfigurationIdOutOfDateTitleText, MessageBoxButton.OKCancel) == MessageBoxResult.OK)
                                 {
-                                    if (MessageBox.Show(StringLibrary.ConfigurationIdOutOfDateText, StringLibrary.ConfigurationIdOutOfDateTitleText, MessageBoxButton.OKCancel) == MessageBoxResult.OK)
-                                    {
-                                        // Fetches the current ID and resends the grid's config.
-                                        this.OverwriteGatewayConfiguration();
-                                    }
+                                    // Fetches the current ID and resends the grid's config.
+                                    this.OverwriteGatewayConfiguration();
                                 }
-                                else
-                                {
-                                    string reason = httpResponse.Headers["Reason-Phrase"];
-                                    MessageBox.Show(string.Format(System.Globalization.CultureInfo.CurrentCulture, StringLibrary.InitErrorMessageText, reason));
-                                }
-                            };
-                        }
+                            }
+                            else
+                            {
+                                string reason = httpResponse.Headers["Reason-Phrase"];
+                                MessageBox.Show(string.Format(System.Globalization.CultureInfo.CurrentCulture, StringLibrary.InitErrorMessageText, reason));
+                            }
+                        };
 
-                        dispatchInstance.BeginInvoke(displayDialog);
+                        Dispatcher.BeginInvoke(displayDialog);
                     }
 
                 }
@@ -665,7 +657,7 @@ namespace NationalInstruments.WSN
             {
                 try
                 {
-                    response = itemRequest.EndGetResponse(asyncResult) as HttpWebResponse;
+                    response = itemRequest.EndGetResponse(asyncResult);
                     stream = response.GetResponseStream();
                     StreamReader reader = new StreamReader(stream);
                     string configurationIdXml = reader.ReadToEnd();
@@ -773,15 +765,12 @@ namespace NationalInstruments.WSN
 
             try
             {
-                HttpWebResponse response = null;
-                Stream inStream = null;
-                response = request.EndGetResponse(asyncResult) as HttpWebResponse;
+                HttpWebResponse response = request.EndGetResponse(asyncResult) as HttpWebResponse;
 
                 //We expect a 200 status
                 if ((int)response.StatusCode == 200)
                 {
-                    inStream = null;
-                    inStream = response.GetResponseStream();
+                    Stream inStream = response.GetResponseStream();
                     StreamReader reader = new StreamReader(inStream);
                     //We need to stew this ID away so that we have it for subsequent config posts from the client
                     this._gatewayVm.ConfigId = extractConfigurationId(reader.ReadToEnd());
@@ -806,33 +795,27 @@ namespace NationalInstruments.WSN
             }
             catch (WebException we)
             {
-                Action displayDialog = null;
                 var httpResponse = we.Response as HttpWebResponse;
                 if (httpResponse != null && httpResponse.Headers != null)
                 {
-                    System.Windows.Threading.Dispatcher dispatchInstance = Dispatcher;
-
-                    if (displayDialog == null)
+                    Action displayDialog = () =>
                     {
-                        displayDialog = () =>
+                        var statusCode = (int)httpResponse.StatusCode;
+                        if (statusCode == -306001)
                         {
-                            var statusCode = (int)httpResponse.StatusCode;
-                            if (statusCode == -306001)
+                            if (MessageBox.Show(StringLibrary.ConfigurationIdOutOfDateText, StringLibrary.ConfigurationIdOutOfDateTitleText, MessageBoxButton.OKCancel) == MessageBoxResult.OK)
                             {
-                                if (MessageBox.Show(StringLibrary.ConfigurationIdOutOfDateText, StringLibrary.ConfigurationIdOutOfDateTitleText, MessageBoxButton.OKCancel) == MessageBoxResult.OK)
-                                {
-                                    this.OverwriteGatewayConfiguration();
-                                }
+                                this.OverwriteGatewayConfiguration();
                             }
-                            else
-                            {
-                                string reason = httpResponse.Headers["Reason-Phrase"];
-                                MessageBox.Show(string.Format(System.Globalization.CultureInfo.CurrentCulture, StringLibrary.InitErrorMessageText, reason));
-                            }
-                        };
-                    }
+                        }
+                        else
+                        {
+                            string reason = httpResponse.Headers["Reason-Phrase"];
+                            MessageBox.Show(string.Format(System.Globalization.CultureInfo.CurrentCulture, StringLibrary.InitErrorMessageText, reason));
+                        }
+                    };
 
-                    dispatchInstance.BeginInvoke(displayDialog);
+                    Dispatcher.BeginInvoke(displayDialog);
                 }
             }
         }
@@ -884,18 +867,16 @@ namespace NationalInstruments.WSN
 
                     foreach (WSNViewModel node in WSNViewModel.GetAllNodes())
                     {
-                        NationalInstruments.WSN.Models.NodeNetworkModeNode item2 = new NationalInstruments.WSN.Models.NodeNetworkModeNode();
+                        NationalInstruments.WSN.Models.NodeNetworkModeNode modifiedNode = new NationalInstruments.WSN.Models.NodeNetworkModeNode();
                         //We only add nodes that have been previously talked to and are in transition states
                         if ((node.LastPacketTimestamp != 0) && (node.NetworkMode == (short)currentNetworkMode))
                         {
-                            item2.SerialNumber = node.SerialNumber;
-                            modifiedNodesList.Add(item2);
+                            modifiedNode.SerialNumber = node.SerialNumber;
+                            modifiedNodesList.Add(modifiedNode);
                         }
                     }
 
-                    item.Nodes = new NationalInstruments.WSN.Models.NodeNetworkModeNode[modifiedNodesList.Count];
-                    // The array made just above is replaced by ToArray. An empty list gives an
-                    // empty Nodes array.
+                    // An empty list gives an empty Nodes array.
                     item.Nodes = modifiedNodesList.ToArray();
 
                     serializer.Serialize(outStream, item);
@@ -930,14 +911,11 @@ namespace NationalInstruments.WSN
 
             try
             {
-                HttpWebResponse response = null;
-                Stream inStream = null;
-                response = request.EndGetResponse(asyncResult) as HttpWebResponse;
+                HttpWebResponse response = request.EndGetResponse(asyncResult) as HttpWebResponse;
 
                 if ((int)response.StatusCode == 200)
                 {
-                    inStream = null;
-                    inStream = response.GetResponseStream();
+                    Stream inStream = response.GetResponseStream();
                     StreamReader reader = new StreamReader(inStream);
                     // The next post in the chain must carry this new ID.
                     this._gatewayVm.ConfigId = extractConfigurationId(reader.ReadToEnd());
@@ -959,33 +937,27 @@ namespace NationalInstruments.WSN
             }
             catch (WebException we)
             {
-                Action displayDialog = null;
                 var httpResponse = we.Response as HttpWebResponse;
                 if (httpResponse != null && httpResponse.Headers != null)
                 {
-                    System.Windows.Threading.Dispatcher dispatchInstance = Dispatcher;
-
-                    if (displayDialog == null)
+                    Action displayDialog = () =>
                     {
-                        displayDialog = () =>
+                        var statusCode = (int)httpResponse.StatusCode;
+                        if (statusCode == -306001)
                         {
-                            var statusCode = (int)httpResponse.StatusCode;
-                            if (statusCode == -306001)
+                            if (MessageBox.Show(StringLibrary.ConfigurationIdOutOfDateText, StringLibrary.ConfigurationIdOutOfDateTitleText, MessageBoxButton.OKCancel) == MessageBoxResult.OK)
                             {
-                                if (MessageBox.Show(StringLibrary.ConfigurationIdOutOfDateText, StringLibrary.ConfigurationIdOutOfDateTitleText, MessageBoxButton.OKCancel) == MessageBoxResult.OK)
-                                {
-                                    this.OverwriteGatewayConfiguration();
-                                }
+                                this.OverwriteGatewayConfiguration();
                             }
-                            else
-                            {
-                                string reason = httpResponse.Headers["Reason-Phrase"];
-                                MessageBox.Show(string.Format(System.Globalization.CultureInfo.CurrentCulture, StringLibrary.InitErrorMessageText, reason));
-                            }
-                        };
-                    }
+                        }
+                        else
+                        {
+                            string reason = httpResponse.Headers["Reason-Phrase"];
+                            MessageBox.Show(string.Format(System.Globalization.CultureInfo.CurrentCulture, StringLibrary.InitErrorMessageText, reason));
+                        }
+                    };
 
-                    dispatchInstance.BeginInvoke(displayDialog);
+                    Dispatcher.BeginInvoke(displayDialog);
                 }
             }
         }
@@ -1052,9 +1024,7 @@ namespace NationalInstruments.WSN
             {
                 try
                 {
-                    HttpWebResponse response = null;
-
-                    response = request.EndGetResponse(asyncResult) as HttpWebResponse;
+                    HttpWebResponse response = request.EndGetResponse(asyncResult) as HttpWebResponse;
 
                     // Success is judged only by status 200. Any other non-error status leaves the
                     // grid as it was.
@@ -1066,22 +1036,16 @@ namespace NationalInstruments.WSN
                 }
                 catch (WebException we)
                 {
-                    Action displayDialog = null;
                     var httpResponse = we.Response as HttpWebResponse;
                     if (httpResponse != null && httpResponse.Headers != null)
                     {
-                        System.Windows.Threading.Dispatcher dispatchInstance = Dispatcher;
-
-                        if (displayDialog == null)
+                        Action displayDialog = () =>
                         {
-                            displayDialog = () =>
-                            {
-                                    string reason = httpResponse.Headers["Reason-Phrase"];
-                                    MessageBox.Show(string.Format(System.Globalization.CultureInfo.CurrentCulture, StringLibrary.InitErrorMessageText, reason));
-                            };
-                        }
+                            string reason = httpResponse.Headers["Reason-Phrase"];
+                            MessageBox.Show(string.Format(System.Globalization.CultureInfo.CurrentCulture, StringLibrary.InitErrorMessageText, reason));
+                        };
 
-                        dispatchInstance.BeginInvoke(displayDialog);
+                        Dispatcher.BeginInvoke(displayDialog);
                     }
                 }
             }
@@ -1187,9 +1151,7 @@ namespace NationalInstruments.WSN
             {
                 try
                 {
-                    HttpWebResponse response = null;
-
-                    response = request.EndGetResponse(asyncResult) as HttpWebResponse;
+                    HttpWebResponse response = request.EndGetResponse(asyncResult) as HttpWebResponse;
 
                     if ((int)response.StatusCode == 200)
                     {
@@ -1200,32 +1162,26 @@ namespace NationalInstruments.WSN
                 }
                 catch (WebException we)
                 {
-                    Action displayDialog = null;
                     var httpResponse = we.Response as HttpWebResponse;
                     if (httpResponse != null && httpResponse.Headers != null)
                     {
-                        System.Windows.Threading.Dispatcher dispatchInstance = Dispatcher;
-
-                        if (displayDialog == null)
+                        Action displayDialog = () =>
                         {
-                            displayDialog = () =>
+                            // A status of 0 or below is a backend-specific code with its
+                            // reason in the Reason-Phrase header. Positive codes use the HTTP
+                            // status description.
+                            if ((int)httpResponse.StatusCode <= 0)
                             {
-                                // A status of 0 or below is a backend-specific code with its
-                                // reason in the Reason-Phrase header. Positive codes use the HTTP
-                                // status description.
-                                if ((int)httpResponse.StatusCode <= 0)
-                                {
-                                    string reason = httpResponse.Headers["Reason-Phrase"];
-                                    MessageBox.Show(string.Format(System.Globalization.CultureInfo.CurrentCulture, StringLibrary.InitErrorMessageText, reason));
-                                }
-                                else
-                                {
-                                    MessageBox.Show(string.Format(System.Globalization.CultureInfo.CurrentCulture, StringLibrary.InitErrorMessageText, httpResponse.StatusDescription));
-                                }
-                            };
-                        }
+                                string reason = httpResponse.Headers["Reason-Phrase"];
+                                MessageBox.Show(string.Format(System.Globalization.CultureInfo.CurrentCulture, StringLibrary.InitErrorMessageText, reason));
+                            }
+                            else
+                            {
+                                MessageBox.Show(string.Format(System.Globalization.CultureInfo.CurrentCulture, StringLibrary.InitErrorMessageText, httpResponse.StatusDescription));
+                            }
+                        };
 
-                        dispatchInstance.BeginInvoke(displayDialog);
+                        Dispatcher.BeginInvoke(displayDialog);
                     }
                 }
             }
@@ -1338,7 +1294,7 @@ namespace NationalInstruments.WSN
                 {
                     // During an update the button cancels, so it is enabled only for same-type
                     // nodes all in the same In_Progress or Error state.
-                    if (allNodesAreNotConnected && allNodesHaveSameState && allNodesAreSameType && (currentNodeState == (int)FirmwareUpdateState.In_Progress || currentNodeState == (int)FirmwareUpdateState.Error ? true : false))
+                    if (allNodesAreNotConnected && allNodesHaveSameState && allNodesAreSameType && (currentNodeState == (int)FirmwareUpdateState.In_Progress || currentNodeState == (int)FirmwareUpdateState.Error))
                     {
                         this._updateFirmwareButton.IsEnabled = true;
                     }
@@ -1351,7 +1307,7 @@ namespace NationalInstruments.WSN
                 {
                     // Without an update running, firmware can start for a selection of one node
                     // type.
-                    this._updateFirmwareButton.IsEnabled = allNodesAreNotConnected && allNodesAreSameType ? true : false;
+                    this._updateFirmwareButton.IsEnabled = allNodesAreNotConnected && allNodesAreSameType;
                 }
             }
             else
@@ -1384,9 +1340,8 @@ namespace NationalInstruments.WSN
             {
                 // Assumes ItemsSource is always a PagedCollectionView with at least one sort
                 // description. Every assignment in this control adds one.
-                PagedCollectionView sortDescriptions = (PagedCollectionView)this._wirelessNodeGrid.ItemsSource;
-                SortDescriptionCollection sortColumns = new SortDescriptionCollection();
-                sortColumns = sortDescriptions.SortDescriptions;
+                PagedCollectionView nodesView = (PagedCollectionView)this._wirelessNodeGrid.ItemsSource;
+                SortDescriptionCollection sortColumns = nodesView.SortDescriptions;
                 return sortColumns.First();
             }
 
