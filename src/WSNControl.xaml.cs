@@ -768,7 +768,7 @@ namespace NationalInstruments.WSN
                 HttpWebResponse response = request.EndGetResponse(asyncResult) as HttpWebResponse;
 
                 //We expect a 200 status
-                if ((int)response.StatusCode == 200)
+                if (response.StatusCode == HttpStatusCode.OK)
                 {
                     Stream inStream = response.GetResponseStream();
                     StreamReader reader = new StreamReader(inStream);
@@ -913,7 +913,7 @@ namespace NationalInstruments.WSN
             {
                 HttpWebResponse response = request.EndGetResponse(asyncResult) as HttpWebResponse;
 
-                if ((int)response.StatusCode == 200)
+                if (response.StatusCode == HttpStatusCode.OK)
                 {
                     Stream inStream = response.GetResponseStream();
                     StreamReader reader = new StreamReader(inStream);
@@ -1028,7 +1028,7 @@ namespace NationalInstruments.WSN
 
                     // Success is judged only by status 200. Any other non-error status leaves the
                     // grid as it was.
-                    if ((int)response.StatusCode == 200)
+                    if (response.StatusCode == HttpStatusCode.OK)
                     {
                         this.RefreshGatewayConfig();
                     }
@@ -1153,7 +1153,7 @@ namespace NationalInstruments.WSN
                 {
                     HttpWebResponse response = request.EndGetResponse(asyncResult) as HttpWebResponse;
 
-                    if ((int)response.StatusCode == 200)
+                    if (response.StatusCode == HttpStatusCode.OK)
                     {
                         this.RefreshGatewayConfig();
                     }
