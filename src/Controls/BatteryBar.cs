@@ -68,8 +68,6 @@ namespace NationalInstruments.WSN.Controls
 
         private static void OnExternalPowerChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            BatteryBar curBar = d as BatteryBar;
-            Int16 newPower = (Int16)e.NewValue;
         }
 
         public BatteryBar()
